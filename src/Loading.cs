@@ -1,0 +1,31 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Holds the loading screen for a second, then opens City for mode 0 or OffRoad for any other mode.
+/// </summary>
+public class Loading : MonoBehaviour
+{
+    int levelNo;
+    // Start is called before the first frame update
+    void Start()
+    {
+        levelNo = PlayerPrefs.GetInt("Mode" , 0);
+        StartCoroutine(wait());
+    }
+
+    IEnumerator wait()
+    {
+        yield return new WaitForSeconds(1f);
+        if(levelNo ==0)
+        {
+            SceneManager.LoadScene("City");
+        }
+        else
+        {
+            SceneManager.LoadScene("OffRoad");
+        }
+    }
+}

@@ -32,7 +32,7 @@ public class HorseCustomization : MonoBehaviour
 			if(GlobalValue.ArmorId > 0)
 			{
 				GetComponent<MalbersAnimations.Utilities.ActiveMeshes>().ToggleMeshes[2].ToggleMesh(0);				
-				GetComponent<MalbersAnimations.Utilities.MaterialChanger>().materialList[(int)Mesh.Mane].ChangeMaterial(GlobalValue.ArmorId-1);
+				GetComponent<MalbersAnimations.Utilities.MaterialChanger>().materialList[(int)Mesh.Armor].ChangeMaterial(GlobalValue.ArmorId-1);
 			}
 		}
 	}

@@ -146,7 +146,7 @@ public static class Program
     static Button BuyButton(string name, GameObject panel, UnityAction buy, out Text price)
     {
         GameObject button = Child(name, panel, false);
-        price = Child("Price", button).AddComponent<Text>();
+        price = Child(name.Substring(3) + "Price", button).AddComponent<Text>();
         button.AddComponent<Button>().onClick.AddListener(buy);
         return button.GetComponent<Button>();
     }

@@ -545,22 +545,30 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Kept as key=value lines in playerprefs.txt in the data folder, so they last between runs.
+    /// Kept as key=value lines in playerprefs.txt in the data folder, so they last between runs:
+    /// read once per data folder, written on each change.
     /// </summary>
     public static class PlayerPrefs
     {
+        static string loadedFrom;
+        static Dictionary<string, int> prefs;
+
         static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.txt");
 
-        static Dictionary<string, int> Read() => File.Exists(FilePath)
-            ? File.ReadAllLines(FilePath).Select(l => l.Split('=')).Where(p => p.Length == 2).ToDictionary(p => p[0].Trim(), p => int.Parse(p[1]))
-            : new Dictionary<string, int>();
+        static Dictionary<string, int> Read()
+        {
+            if (loadedFrom == FilePath) return prefs;
+            loadedFrom = FilePath;
+            return prefs = File.Exists(FilePath)
+                ? File.ReadAllLines(FilePath).Select(l => l.Split('=')).Where(p => p.Length == 2).ToDictionary(p => p[0].Trim(), p => int.Parse(p[1]))
+                : new Dictionary<string, int>();
+        }
 
         public static int GetInt(string key, int defaultValue = 0) => Read().TryGetValue(key, out int value) ? value : defaultValue;
 
         public static void SetInt(string key, int value)
         {
-            Dictionary<string, int> prefs = Read();
-            prefs[key] = value;
+            Read()[key] = value;
             File.WriteAllLines(FilePath, prefs.Select(p => p.Key + "=" + p.Value));
         }
     }

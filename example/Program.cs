@@ -147,8 +147,9 @@ public static class Program
     {
         GameObject button = Child(name, panel, false);
         price = Child(name.Substring(3) + "Price", button).AddComponent<Text>();
-        button.AddComponent<Button>().onClick.AddListener(buy);
-        return button.GetComponent<Button>();
+        Button press = button.AddComponent<Button>();
+        press.onClick.AddListener(buy);
+        return press;
     }
 
     /// <summary>

@@ -82,8 +82,12 @@ namespace UnityEngine
             Time.timeScale = 1;
         }
 
-        static List<MonoBehaviour> Running() => objects.Where(o => !o.asset && o.activeInHierarchy)
-            .SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(c => c.enabled).ToList();
+        /// <summary>
+        /// The scene objects (not prefabs) that are active in the hierarchy.
+        /// </summary>
+        internal static IEnumerable<GameObject> Active => objects.Where(o => !o.asset && o.activeInHierarchy);
+
+        static List<MonoBehaviour> Running() => Active.SelectMany(o => o.components.OfType<MonoBehaviour>()).Where(c => c.enabled).ToList();
 
         static void Load(int index)
         {
@@ -305,7 +309,7 @@ namespace UnityEngine
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         public static GameObject Find(string name) =>
-            Engine.objects.FirstOrDefault(o => !o.asset && o.name == name && o.activeInHierarchy);
+            Engine.Active.FirstOrDefault(o => o.name == name);
 
         /// <summary>
         /// Calls the method of that name on each script of this object, with the value converted
@@ -510,7 +514,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
-            foreach (BoxCollider box in Engine.objects.Where(o => !o.asset && o.activeInHierarchy).SelectMany(o => o.components.OfType<BoxCollider>()))
+            foreach (BoxCollider box in Engine.Active.SelectMany(o => o.components.OfType<BoxCollider>()))
             {
                 Vector3 low = box.transform.position - box.transform.localScale * 0.5f, high = box.transform.position + box.transform.localScale * 0.5f;
                 float near = 0, far = maxDistance;

@@ -273,14 +273,16 @@ public class LevelManger : MonoBehaviour
 
     /// <summary>
     /// "Complete" holds the 1-based number of the level just played. Finishing level 3 sets
-    /// Levels[3], unlocking level 4, and stores its stars in Stars[2].
+    /// Levels[3], unlocking level 4, and stores its stars in Stars[2]. Level 4 becomes currentLevel
+    /// unless a further level was open already.
     /// </summary>
     public void LevelCompleted(int star)
     {
-        if (currentLevel < TotalLevels)
+        int CompleteLevel = PlayerPrefs.GetInt("Complete");
+        if (CompleteLevel < TotalLevels)
         {
-            int CompleteLevel = PlayerPrefs.GetInt("Complete");
             Levels[CompleteLevel] = true;
+            currentLevel = Math.Max(currentLevel, CompleteLevel + 1);
             Stars[CompleteLevel - 1] = star;
             Save();
         }
@@ -289,7 +291,7 @@ public class LevelManger : MonoBehaviour
 
     /// <summary>
     /// Uses the furthest unlocked level instead of the one played. At 2, Levels[2] unlocks level 3
-    /// and the stars go to Stars[1].
+    /// and the stars go to Stars[1]; currentLevel then becomes 3.
     /// </summary>
     public void Completed(int star)
     {
@@ -297,6 +299,7 @@ public class LevelManger : MonoBehaviour
         {
             Levels[currentLevel] = true;
             Stars[currentLevel - 1] = star;
+            currentLevel++;
             Save();
         }
         SceneManager.LoadScene(SceneManager.GetActiveScene().name);

@@ -21,18 +21,19 @@ public class ProgressTests : Play
         Run("click Play", "1 Play", "wait 3", "LevelManger LevelCompleted 3");
         Assert.Equal("59", Text("Timer"));
         Assert.Contains("{\"Stars\":[3,0,0,0,0,0],\"highScore\":0,\"Levels\":[true,true,false,false,false,false]", Saved);
+        Run("LevelManger MainMenu", "click Play");
+        Assert.True(Find("2").GetComponent<Levels>().CurrentLevel.activeSelf && Find("1").GetComponent<Levels>().Stars[2].activeSelf);
         Restart();
-        Run("click Play", "LevelManger Completed 2");
-        Assert.Contains("{\"Stars\":[3,2,0,0,0,0],\"highScore\":0,\"Levels\":[true,true,true,false,false,false]", Saved);
+        Run("click Play", "LevelManger Completed 2", "LevelManger Completed 1");
+        Assert.Contains("{\"Stars\":[3,2,1,0,0,0],\"highScore\":0,\"Levels\":[true,true,true,true,false,false]", Saved);
     }
 
     [Fact]
-    public void LevelCompletedWithTheLastLevelOpenSavesNothing()
+    public void ReplayingALevelWithAllLevelsOpenStoresItsStars()
     {
         Save("[true,true,true,true,true,true]");
-        string saved = Saved;
         Run("click Play", "1 Play", "LevelManger LevelCompleted 3");
-        Assert.Equal(saved, Saved);
+        Assert.Contains("{\"Stars\":[3,0,0,0,0,0],\"highScore\":0,\"Levels\":[true,true,true,true,true,true]", Saved);
     }
 
     [Fact]

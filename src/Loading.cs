@@ -8,18 +8,18 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class Loading : MonoBehaviour
 {
-    int levelNo;
+    int mode;
     // Start is called before the first frame update
     void Start()
     {
-        levelNo = PlayerPrefs.GetInt("Mode" , 0);
+        mode = PlayerPrefs.GetInt("Mode" , 0);
         StartCoroutine(wait());
     }
 
     IEnumerator wait()
     {
         yield return new WaitForSeconds(1f);
-        if(levelNo ==0)
+        if(mode ==0)
         {
             SceneManager.LoadScene("City");
         }

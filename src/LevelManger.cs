@@ -79,17 +79,17 @@ public class LevelManger : MonoBehaviour
         {
             if(i%2==0)
             {
-                GameObject ins = Instantiate(IconPrefab) as GameObject;
-                ins.transform.SetParent(parentSecond);
-                ins.transform.localScale = iconSize;
-                ins.name = "" + i;
+                GameObject levelIcon = Instantiate(IconPrefab) as GameObject;
+                levelIcon.transform.SetParent(parentSecond);
+                levelIcon.transform.localScale = iconSize;
+                levelIcon.name = "" + i;
             }
             else
             {
-                GameObject ins = Instantiate(IconPrefab) as GameObject;
-                ins.transform.SetParent(parentFirst);
-                ins.transform.localScale = iconSize;
-                ins.name = "" + i;
+                GameObject levelIcon = Instantiate(IconPrefab) as GameObject;
+                levelIcon.transform.SetParent(parentFirst);
+                levelIcon.transform.localScale = iconSize;
+                levelIcon.name = "" + i;
             }
         }
     }
@@ -99,10 +99,10 @@ public class LevelManger : MonoBehaviour
     {
         for (int i = 1; i <= TotalLevels; i++)
         {
-                GameObject ins = Instantiate(IconPrefab) as GameObject;
-                ins.transform.SetParent(parentFirst);
-                ins.transform.localScale = new Vector3(1f, 1f, 1f);
-                ins.name = "" + i;
+                GameObject levelIcon = Instantiate(IconPrefab) as GameObject;
+                levelIcon.transform.SetParent(parentFirst);
+                levelIcon.transform.localScale = new Vector3(1f, 1f, 1f);
+                levelIcon.name = "" + i;
         }
     }
 

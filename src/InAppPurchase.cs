@@ -217,7 +217,7 @@ public class InAppPurchase : MonoBehaviour
             actvMesh.ToggleMeshes[2].ToggleMesh(0);
             matChanger.materialList[3].ChangeMaterial(armorIndex-1);
         }
-        CheckIfAromorPurchased();
+        CheckIfArmorPurchased();
     }
     #endregion
     /// <summary>
@@ -268,7 +268,7 @@ public class InAppPurchase : MonoBehaviour
         }
     }
 
-    private void CheckIfAromorPurchased()
+    private void CheckIfArmorPurchased()
     {
         isPurchased = PlayerPrefs.GetInt(InApp.armors[armorIndex].name);
         if (isPurchased > 0)

@@ -37,7 +37,7 @@ public class Levels : MonoBehaviour
         int i = int.Parse(name);
         btn.image.sprite = LevelManger.ins.icon[i - 1];
 
-        int Store = LevelManger.ins.Stars[i - 1];
+        int starCount = LevelManger.ins.Stars[i - 1];
         Unlock = LevelManger.ins.Levels[i - 1];
 
         if (Unlock)
@@ -55,7 +55,7 @@ public class Levels : MonoBehaviour
         // The current level shows its marker instead of stars.
         if (LevelManger.ins.currentLevel != i)
         {
-            for (int j = 0; j < Store; j++)
+            for (int j = 0; j < starCount; j++)
             {
                 Stars[j].SetActive(true);
             }
@@ -86,7 +86,7 @@ public class Levels : MonoBehaviour
         LevelNo.text = "" + name;
         int i = int.Parse(name);
 
-        int Store = LevelManger.ins.Stars[i - 1];
+        int starCount = LevelManger.ins.Stars[i - 1];
 
         Unlock = LevelManger.ins.Levels[i - 1];
 
@@ -105,7 +105,7 @@ public class Levels : MonoBehaviour
 
         if (LevelManger.ins.currentLevel != i)
         {
-            for (int j = 0; j < Store; j++)
+            for (int j = 0; j < starCount; j++)
             {
                 Stars[j].SetActive(true);
             }
